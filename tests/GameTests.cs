@@ -45,7 +45,7 @@ public class GameTests {
 		Assert.True(Vector3.Distance(baseTube.transform.position, connection.position) < 0.01f);
 		Assert.False(baseTube.activeSelf);
 		Assert.Equal("Blocker(Clone)", baseTube.transform.GetChild(0).gameObject.name);
-		Run(6);
+		Run(1);
 		Assert.Equal(LevelArchitect.roomMaxCount, LevelArchitect.roomCount);
 		Assert.Empty(Object.FindObjectsOfType<TubeRoomInvokator>());
 		Assert.All(Named("Tube"), tube => Assert.Contains(Named("Blocker(Clone)"), plug => Vector3.Distance(plug.transform.position, tube.transform.position) < 0.01f));
@@ -200,7 +200,7 @@ public class GameTests {
 		Run(0.1f);
 		Assert.Equal(0.1f, screen.GetColor("_TintColor").a, 3);
 		Run(0.2f);
-		Assert.InRange(screen.GetColor("_TintColor").a, 0, 0.021f);
+		Assert.Equal(0, screen.GetColor("_TintColor").a);
 	}
 
 	[Fact]

@@ -47,6 +47,7 @@ public class CamScreen : MonoBehaviour {
 			instance.SetColor(new Color(1,1,1,0.2f-0.2f*t));
 			yield return null;
 		}
+		SetAlpha (0);
 	}
 
 	void Update () {

@@ -147,15 +147,15 @@ public class LevelArchitect : MonoBehaviour {
 					Destroy (nextRoom);
 				}
 			}
-
-			//Close the Connection
-			Destroy (baseTube.GetComponent<TubeRoomInvokator>()); //Allow one way connections, ensure the infini-check stops
-			GameObject blockOf = Instantiate (instance.blocker) as GameObject;
-			blockOf.transform.parent = baseTube.transform;
-			blockOf.transform.localPosition = Vector3.zero;
-			blockOf.transform.localEulerAngles = Vector3.zero;
-			blockOf.SetActive(true);
 		}
+
+		//Close the Connection
+		Destroy (baseTube.GetComponent<TubeRoomInvokator>()); //Allow one way connections, ensure the infini-check stops
+		GameObject blockOf = Instantiate (instance.blocker) as GameObject;
+		blockOf.transform.parent = baseTube.transform;
+		blockOf.transform.localPosition = Vector3.zero;
+		blockOf.transform.localEulerAngles = Vector3.zero;
+		blockOf.SetActive(true);
 	}
 	
 	/// <summary>
