@@ -38,7 +38,6 @@ public class LevelArchitect : MonoBehaviour {
 				
 				//Position Room to attach
 				Vector3 fromNextToBase = (connectionTube.transform.position - nextRoom.transform.position);
-				GameObject previousRoom = ((GameObject)baseTube.transform.parent.gameObject);
 				// Moves the room so its connection tube sits on baseTube before rotating around
 				// that point.
 				nextRoom.transform.position = baseTube.transform.position - fromNextToBase;						
@@ -162,9 +161,8 @@ public class LevelArchitect : MonoBehaviour {
 	/// ID returns the prefab index used to look up roomCastDistance and materialSet.
 	/// </summary>
 	static GameObject GetRandomInventoryRoom(out int ID) {
-		int index = Random.Range(0,instance.Rooms.Length);
-		ID = index;
-		return instance.Rooms[index];
+		ID = Random.Range(0,instance.Rooms.Length);
+		return instance.Rooms[ID];
 	}
 	
 	/// <summary>

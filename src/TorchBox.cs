@@ -8,7 +8,7 @@ public class TorchBox : MonoBehaviour {
 			c.gameObject.GetComponent<AvatarController>().torchCount+=10;
 			CamScreen.Flash();
 
-			GameObject triggerzone = GameObject.Find("TriggerZone") as GameObject;
+			GameObject triggerzone = GameObject.Find("TriggerZone");
 			// Offsets the trigger zone count, since the crate leaves without an exit event;
 			// CheckIfGrounded clamps it at zero.
 			triggerzone.GetComponent<CheckIfGrounded>().collisionCount--;
